@@ -1,0 +1,116 @@
+// Stand-in for the Silverlight runtime's System.Windows.Media and System.Windows.Shapes. Angles are
+// degrees, clockwise, with y pointing down. ToString gives the text that the host's show prints.
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace System.Windows.Media
+{
+    public abstract class GeneralTransform
+    {
+        public abstract Point Transform(Point point);
+    }
+
+    public abstract class Transform : GeneralTransform
+    {
+    }
+
+    public class TransformCollection : Collection<Transform>
+    {
+    }
+
+    public class RotateTransform : Transform
+    {
+        public double Angle { get; set; }
+
+        public GeneralTransform Inverse
+        {
+            get
+            {
+                return new RotateTransform { Angle = -Angle };
+            }
+        }
+
+        public override Point Transform(Point point)
+        {
+            double radians = Angle * Math.PI / 180;
+            double cos = Math.Cos(radians), sin = Math.Sin(radians);
+            return new Point(point.X * cos - point.Y * sin, point.X * sin + point.Y * cos);
+        }
+
+        public override string ToString()
+        {
+            return "Rotate(" + PluginHost.Number(Angle) + ")";
+        }
+    }
+
+    public class TranslateTransform : Transform
+    {
+        public double X { get; set; }
+        public double Y { get; set; }
+
+        public override Point Transform(Point point)
+        {
+            return new Point(point.X + X, point.Y + Y);
+        }
+
+        public override string ToString()
+        {
+            return "Translate(" + PluginHost.Number(X) + "," + PluginHost.Number(Y) + ")";
+        }
+    }
+
+    public class TransformGroup : Transform
+    {
+        public TransformCollection Children { get; } = new TransformCollection();
+
+        public override Point Transform(Point point)
+        {
+            return Children.Aggregate(point, (result, child) => child.Transform(result));
+        }
+
+        public override string ToString()
+        {
+            return "Group(" + string.Join(",", Children) + ")";
+        }
+    }
+
+    public class Geometry
+    {
+    }
+
+    public class RectangleGeometry : Geometry
+    {
+        public Rect Rect { get; set; }
+
+        public override string ToString()
+        {
+            return "Rect(" + string.Join(",", new[] { Rect.X, Rect.Y, Rect.Width, Rect.Height }.Select(PluginHost.Number)) + ")";
+        }
+    }
+}
+
+namespace System.Windows.Shapes
+{
+    /// <summary>
+    /// Brushes are kept as the markup gives them; nothing is drawn.
+    /// </summary>
+    public class Shape : FrameworkElement
+    {
+        public string Fill { get; set; }
+        public string Stroke { get; set; }
+        public double StrokeThickness { get; set; }
+    }
+
+    public class Rectangle : Shape
+    {
+    }
+
+    /// <summary>
+    /// The path data is kept as the markup gives it.
+    /// </summary>
+    public class Path : Shape
+    {
+        public string Data { get; set; }
+    }
+}
