@@ -13,6 +13,9 @@ using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// Each test starts the application through the plug-in host and works it as a pointer would.
+    /// </summary>
     public class AdornerTests
     {
         public AdornerTests()
@@ -20,29 +23,21 @@ namespace Tests
             PluginHost.Start(() => new App());
         }
 
-        private static void Send(string command, string name, double x, double y)
+        private static FrameworkElement Find(string name) => PluginHost.Find(name);
+
+        private static void Send(string command, string name, double x, double y) => PluginHost.Deliver(command, Find(name), new Point(x, y));
+
+        private static Transform Part(string name, int index) => ((TransformGroup)Find(name).RenderTransform).Children[index];
+
+        private static double Angle(string name) => ((RotateTransform)Find(name).RenderTransform).Angle;
+
+        // Left, Top, Width, Height.
+        private static string Box(string name)
         {
-            PluginHost.Deliver(command, PluginHost.Find(name), new Point(x, y));
+            FrameworkElement e = Find(name);
+            return string.Join(" ", new[] { Canvas.GetLeft(e), Canvas.GetTop(e), e.Width, e.Height }.Select(v => Math.Round(v, 6)));
         }
 
-        private static FrameworkElement Find(string name)
-        {
-            return PluginHost.Find(name);
-        }
-
-        private static T Part<T>(string name, int index)
-        {
-            return (T)(object)((TransformGroup)Find(name).RenderTransform).Children[index];
-        }
-
-        private static double Angle(string name)
-        {
-            return ((RotateTransform)Find(name).RenderTransform).Angle;
-        }
-
-        /// <summary>
-        /// Clicks the picture and releases, as a user picks it up without moving it.
-        /// </summary>
         private static void Pick(string picture)
         {
             Send("press", picture, 300, 300);
@@ -50,9 +45,6 @@ namespace Tests
             Send("release", "thumbMove", 300, 300);
         }
 
-        /// <summary>
-        /// A pointer that moves onto the handle, presses, moves and releases.
-        /// </summary>
         private static void Drag(string handle, double x, double y, double toX, double toY)
         {
             Send("enter", handle, x, y);
@@ -66,7 +58,7 @@ namespace Tests
         {
             FrameworkElement e = Find(picture);
             Point corner = new RotateTransform { Angle = Angle(picture) }.Transform(new Point((right - 0.5) * e.Width, (bottom - 0.5) * e.Height));
-            return new Point(Canvas.GetLeft(e) + e.Width / 2 + corner.X, Canvas.GetTop(e) + e.Height / 2 + corner.Y);
+            return new Point(Math.Round(Canvas.GetLeft(e) + e.Width / 2 + corner.X, 6), Math.Round(Canvas.GetTop(e) + e.Height / 2 + corner.Y, 6));
         }
 
         [Fact]
@@ -75,17 +67,10 @@ namespace Tests
             Assert.IsType<MainPage>(Application.Current.RootVisual);
             Canvas panel = (Canvas)Find("panelDisplay");
             Random rnd = new Random(1);
-
-            Assert.Equal(new[] { "picture1", "picture2", "picture3" }, panel.Children.Take(3).Select(c => ((FrameworkElement)c).Name));
-            foreach (Image picture in panel.Children.Take(3))
-            {
-                Assert.Equal(rnd.Next(50) - 25, ((RotateTransform)picture.RenderTransform).Angle);
-            }
-
-            Adorner adorner = Assert.IsType<Adorner>(panel.Children.Last());
-            Assert.Equal(4, panel.Children.Count);
-            Assert.Equal(0, adorner.Width);
-            Assert.Equal(0, adorner.Height);
+            Assert.Equal(new[] { "picture1", "picture2", "picture3", null }, panel.Children.Select(c => ((FrameworkElement)c).Name));
+            Assert.All(panel.Children.Take(3), c => Assert.Equal(rnd.Next(50) - 25, ((RotateTransform)c.RenderTransform).Angle));
+            Adorner adorner = Assert.IsType<Adorner>(panel.Children[3]);
+            Assert.Equal(new[] { 0.0, 0.0 }, new[] { adorner.Width, adorner.Height });
         }
 
         [Fact]
@@ -98,13 +83,10 @@ namespace Tests
             Send("move", "thumbMove", 190, 190);
 
             Canvas panel = (Canvas)Find("panelDisplay");
-            Image picture = (Image)Find("picture1");
-            Adorner adorner = (Adorner)panel.Children.Last();
-            Assert.Same(picture, panel.Children[panel.Children.Count - 2]);
-            Assert.Equal(new[] { 80.0, 70.0 }, new[] { Canvas.GetLeft(picture), Canvas.GetTop(picture) });
-            Assert.Equal(new[] { 80.0, 70.0 }, new[] { Part<TranslateTransform>("gridControl", 1).X, Part<TranslateTransform>("gridControl", 1).Y });
-            Assert.Equal(Angle("picture1"), Part<RotateTransform>("gridControl", 0).Angle);
-            Assert.Equal(new[] { 160.0, 120.0 }, new[] { adorner.Width, adorner.Height });
+            Assert.Same(Find("picture1"), panel.Children[2]);
+            Assert.Equal("80 70 160 120", Box("picture1"));
+            Assert.Equal("Group(Rotate(" + Angle("picture1") + "),Translate(80,70))", Find("gridControl").RenderTransform.ToString());
+            Assert.Equal(new[] { 160.0, 120.0 }, new[] { ((Adorner)panel.Children[3]).Width, ((Adorner)panel.Children[3]).Height });
         }
 
         [Fact]
@@ -112,26 +94,20 @@ namespace Tests
         {
             ((IAdornedObject)Find("picture1").Tag).Angle = 0;
             Pick("picture1");
-            FrameworkElement picture = Find("picture1");
-
             Drag("resize11", 200, 160, 230, 180);
-            Assert.Equal(new[] { 40.0, 40.0, 190.0, 140.0 }, new[] { Canvas.GetLeft(picture), Canvas.GetTop(picture), picture.Width, picture.Height });
+            Assert.Equal("40 40 190 140", Box("picture1"));
             Assert.Equal("Rect(6,6,190,140)", ((Grid)Find("gridControl")).Children[0].Clip.ToString());
-
             Drag("resize00", 40, 40, 50, 45);
-            Assert.Equal(new[] { 50.0, 45.0, 180.0, 135.0 }, new[] { Canvas.GetLeft(picture), Canvas.GetTop(picture), picture.Width, picture.Height });
-
+            Assert.Equal("50 45 180 135", Box("picture1"));
             Drag("resize00", 50, 45, 500, 500);
-            Assert.Equal(new[] { 0.0, 0.0 }, new[] { picture.Width, picture.Height });
+            Assert.Equal("230 180 0 0", Box("picture1"));
 
             // On a tilted picture the opposite corner stays where it is on screen.
             Pick("picture2");
-            Point topLeft = ScreenCorner("picture2", 0, 0);
-            Point bottomRight = ScreenCorner("picture2", 1, 1);
+            Point topLeft = ScreenCorner("picture2", 0, 0), bottomRight = ScreenCorner("picture2", 1, 1);
             Drag("resize11", bottomRight.X, bottomRight.Y, bottomRight.X + 25, bottomRight.Y + 15);
-            Assert.Equal(topLeft.X, ScreenCorner("picture2", 0, 0).X, 6);
-            Assert.Equal(topLeft.Y, ScreenCorner("picture2", 0, 0).Y, 6);
-            Assert.NotEqual(160, Find("picture2").Width);
+            Assert.Equal(topLeft, ScreenCorner("picture2", 0, 0));
+            Assert.NotEqual(bottomRight, ScreenCorner("picture2", 1, 1));
         }
 
         [Fact]
@@ -140,24 +116,20 @@ namespace Tests
             // picture2 is 160 x 120 at 260, 60: its centre is 340, 120.
             Pick("picture2");
             Drag("rotate00", 250, 50, 340 + 60, 120 - 80);
-
-            Assert.Equal(90, (Angle("picture2") % 360 + 360) % 360, 6);
-            Assert.Equal(Angle("picture2"), Part<RotateTransform>("gridControl", 0).Angle);
-            Assert.Equal(Angle("picture2"), Part<RotateTransform>("pathRotate", 0).Angle);
-            Assert.Equal(new[] { 260.0, 60.0 }, new[] { Canvas.GetLeft(Find("picture2")), Canvas.GetTop(Find("picture2")) });
+            Assert.Equal(90, Math.Round((Angle("picture2") % 360 + 360) % 360, 6));
+            Assert.Equal(Angle("picture2"), ((RotateTransform)Part("gridControl", 0)).Angle);
+            Assert.Equal(Angle("picture2"), ((RotateTransform)Part("pathRotate", 0)).Angle);
+            Assert.Equal("260 60 160 120", Box("picture2"));
         }
 
         [Fact]
         public void PointerShapeTurnsWithHandleAndFrameAndHidesOnLeave()
         {
             Pick("picture2");
-            double tilt = Angle("picture2");
-
             Send("enter", "resize10", 420, 60);
             Send("move", "resize10", 425, 62);
             Assert.Equal(Visibility.Visible, Find("pathSize").Visibility);
-            Assert.Equal(135 + tilt, Part<RotateTransform>("pathSize", 0).Angle);
-            Assert.Equal(new[] { 425.0, 62.0 }, new[] { Part<TranslateTransform>("pathSize", 1).X, Part<TranslateTransform>("pathSize", 1).Y });
+            Assert.Equal("Group(Rotate(" + (135 + Angle("picture2")) + "),Translate(425,62))", Find("pathSize").RenderTransform.ToString());
             Send("leave", "resize10", 430, 60);
             Assert.Equal(Visibility.Collapsed, Find("pathSize").Visibility);
 
@@ -165,7 +137,7 @@ namespace Tests
             Send("press", "rotate11", 430, 190);
             Send("leave", "rotate11", 440, 200);
             Assert.Equal(Visibility.Visible, Find("pathRotate").Visibility);
-            Assert.Equal(180 + tilt, Part<RotateTransform>("pathRotate", 0).Angle);
+            Assert.Equal(180 + Angle("picture2"), ((RotateTransform)Part("pathRotate", 0)).Angle);
         }
 
         [Fact]
@@ -187,7 +159,7 @@ namespace Tests
             }
 
             Assert.StartsWith("throw new Error(\"Unhandled Error in Silverlight Application a 'quoted'\\nline", page.ToString());
-            Assert.Equal(new[] { 130.0, 225.0 }, new[] { Canvas.GetLeft(Find("picture3")), Canvas.GetTop(Find("picture3")) });
+            Assert.Equal("130 225 200 150", Box("picture3"));
         }
     }
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Windows.Controls.Primitives;
 
 namespace System.Windows.Controls
 {
@@ -18,53 +17,32 @@ namespace System.Windows.Controls
     {
         public UIElement Content { get; set; }
 
-        internal override IEnumerable<UIElement> Parts
-        {
-            get
-            {
-                return Content == null ? new UIElement[0] : new[] { Content };
-            }
-        }
+        internal override IEnumerable<UIElement> Parts => Content == null ? new UIElement[0] : new[] { Content };
     }
 
     public class Panel : FrameworkElement
     {
         public UIElementCollection Children { get; } = new UIElementCollection();
 
-        internal override IEnumerable<UIElement> Parts
-        {
-            get
-            {
-                return Children;
-            }
-        }
+        internal override IEnumerable<UIElement> Parts => Children;
     }
 
     public class Grid : Panel
     {
     }
 
+    /// <summary>
+    /// Left and Top are kept per element, 0 when unset.
+    /// </summary>
     public class Canvas : Panel
     {
-        public static double GetLeft(UIElement element)
-        {
-            return double.IsNaN(element._canvasLeft) ? 0 : element._canvasLeft;
-        }
+        public static double GetLeft(UIElement element) => double.IsNaN(element._canvasLeft) ? 0 : element._canvasLeft;
 
-        public static void SetLeft(UIElement element, double length)
-        {
-            element._canvasLeft = length;
-        }
+        public static void SetLeft(UIElement element, double length) => element._canvasLeft = length;
 
-        public static double GetTop(UIElement element)
-        {
-            return double.IsNaN(element._canvasTop) ? 0 : element._canvasTop;
-        }
+        public static double GetTop(UIElement element) => double.IsNaN(element._canvasTop) ? 0 : element._canvasTop;
 
-        public static void SetTop(UIElement element, double length)
-        {
-            element._canvasTop = length;
-        }
+        public static void SetTop(UIElement element, double length) => element._canvasTop = length;
     }
 
     /// <summary>
@@ -78,16 +56,10 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
-    public class DragStartedEventArgs : EventArgs
+    public class DragStartedEventArgs(double horizontalOffset, double verticalOffset) : EventArgs
     {
-        internal DragStartedEventArgs(double horizontalOffset, double verticalOffset)
-        {
-            HorizontalOffset = horizontalOffset;
-            VerticalOffset = verticalOffset;
-        }
-
-        public double HorizontalOffset { get; private set; }
-        public double VerticalOffset { get; private set; }
+        public double HorizontalOffset { get; } = horizontalOffset;
+        public double VerticalOffset { get; } = verticalOffset;
     }
 
     public class DragCompletedEventArgs : EventArgs

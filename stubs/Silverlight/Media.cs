@@ -23,25 +23,15 @@ namespace System.Windows.Media
     {
         public double Angle { get; set; }
 
-        public GeneralTransform Inverse
-        {
-            get
-            {
-                return new RotateTransform { Angle = -Angle };
-            }
-        }
+        public GeneralTransform Inverse => new RotateTransform { Angle = -Angle };
 
         public override Point Transform(Point point)
         {
-            double radians = Angle * Math.PI / 180;
-            double cos = Math.Cos(radians), sin = Math.Sin(radians);
+            double radians = Angle * Math.PI / 180, cos = Math.Cos(radians), sin = Math.Sin(radians);
             return new Point(point.X * cos - point.Y * sin, point.X * sin + point.Y * cos);
         }
 
-        public override string ToString()
-        {
-            return "Rotate(" + PluginHost.Number(Angle) + ")";
-        }
+        public override string ToString() => "Rotate(" + PluginHost.Numbers(Angle) + ")";
     }
 
     public class TranslateTransform : Transform
@@ -49,30 +39,18 @@ namespace System.Windows.Media
         public double X { get; set; }
         public double Y { get; set; }
 
-        public override Point Transform(Point point)
-        {
-            return new Point(point.X + X, point.Y + Y);
-        }
+        public override Point Transform(Point point) => new Point(point.X + X, point.Y + Y);
 
-        public override string ToString()
-        {
-            return "Translate(" + PluginHost.Number(X) + "," + PluginHost.Number(Y) + ")";
-        }
+        public override string ToString() => "Translate(" + PluginHost.Numbers(X, Y) + ")";
     }
 
     public class TransformGroup : Transform
     {
         public TransformCollection Children { get; } = new TransformCollection();
 
-        public override Point Transform(Point point)
-        {
-            return Children.Aggregate(point, (result, child) => child.Transform(result));
-        }
+        public override Point Transform(Point point) => Children.Aggregate(point, (result, child) => child.Transform(result));
 
-        public override string ToString()
-        {
-            return "Group(" + string.Join(",", Children) + ")";
-        }
+        public override string ToString() => "Group(" + string.Join(",", Children) + ")";
     }
 
     public class Geometry
@@ -83,17 +61,14 @@ namespace System.Windows.Media
     {
         public Rect Rect { get; set; }
 
-        public override string ToString()
-        {
-            return "Rect(" + string.Join(",", new[] { Rect.X, Rect.Y, Rect.Width, Rect.Height }.Select(PluginHost.Number)) + ")";
-        }
+        public override string ToString() => "Rect(" + PluginHost.Numbers(Rect.X, Rect.Y, Rect.Width, Rect.Height) + ")";
     }
 }
 
 namespace System.Windows.Shapes
 {
     /// <summary>
-    /// Brushes are kept as the markup gives them; nothing is drawn.
+    /// Brushes and path data are kept as the markup gives them; nothing is drawn.
     /// </summary>
     public class Shape : FrameworkElement
     {
@@ -106,9 +81,6 @@ namespace System.Windows.Shapes
     {
     }
 
-    /// <summary>
-    /// The path data is kept as the markup gives it.
-    /// </summary>
     public class Path : Shape
     {
         public string Data { get; set; }

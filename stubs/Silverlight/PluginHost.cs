@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 
 namespace System.Windows
 {
@@ -31,7 +30,7 @@ namespace System.Windows
         /// </summary>
         public static FrameworkElement Find(string name)
         {
-            return Walk(Application.Current.RootVisual, 0).Select(entry => (FrameworkElement)entry.Item1).FirstOrDefault(e => e.Name == name);
+            return Walk(Application.Current.RootVisual, 0).Select(entry => entry.Element).FirstOrDefault(e => e.Name == name);
         }
 
         /// <summary>
@@ -42,43 +41,35 @@ namespace System.Windows
             Run(() => target.Raise(command, point));
         }
 
+        /// <summary>
+        /// One element a line, indented by depth: type, name, then what is set.
+        /// </summary>
         public static string Show()
         {
-            StringBuilder text = new StringBuilder();
-            foreach (Tuple<UIElement, int> entry in Walk(Application.Current.RootVisual, 0))
+            return string.Concat(Walk(Application.Current.RootVisual, 0).Select(entry =>
             {
-                FrameworkElement e = (FrameworkElement)entry.Item1;
-                text.Append(' ', entry.Item2 * 2).Append(e.GetType().Name);
-                Append(text, " ", e.Name);
-                Append(text, " Left=", double.IsNaN(e._canvasLeft) ? null : Number(e._canvasLeft));
-                Append(text, " Top=", double.IsNaN(e._canvasTop) ? null : Number(e._canvasTop));
-                Append(text, " Width=", double.IsNaN(e.Width) ? null : Number(e.Width));
-                Append(text, " Height=", double.IsNaN(e.Height) ? null : Number(e.Height));
-                Append(text, " Visibility=", e.Visibility == Visibility.Visible ? null : e.Visibility.ToString());
-                Append(text, " Clip=", e.Clip);
-                Append(text, " RenderTransform=", e.RenderTransform);
-                text.AppendLine();
-            }
-
-            return text.ToString();
+                FrameworkElement e = entry.Element;
+                return new string(' ', entry.Depth * 2) + e.GetType().Name + (e.Name == null ? "" : " " + e.Name)
+                    + Field("Left", e._canvasLeft) + Field("Top", e._canvasTop) + Field("Width", e.Width) + Field("Height", e.Height)
+                    + (e.Visibility == Visibility.Visible ? "" : " Visibility=" + e.Visibility)
+                    + (e.Clip == null ? "" : " Clip=" + e.Clip)
+                    + (e.RenderTransform == null ? "" : " RenderTransform=" + e.RenderTransform) + Environment.NewLine;
+            }));
         }
 
-        internal static string Number(double value)
+        internal static string Numbers(params double[] values)
         {
-            return value.ToString("0.##", CultureInfo.InvariantCulture);
+            return string.Join(",", values.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture)));
         }
 
-        private static void Append(StringBuilder text, string label, object value)
+        private static string Field(string label, double value)
         {
-            if (value != null)
-            {
-                text.Append(label).Append(value);
-            }
+            return double.IsNaN(value) ? "" : " " + label + "=" + Numbers(value);
         }
 
-        private static IEnumerable<Tuple<UIElement, int>> Walk(UIElement element, int depth)
+        private static IEnumerable<(FrameworkElement Element, int Depth)> Walk(UIElement element, int depth)
         {
-            return new[] { Tuple.Create(element, depth) }.Concat(element.Parts.SelectMany(part => Walk(part, depth + 1)));
+            return element.Parts.SelectMany(part => Walk(part, depth + 1)).Prepend(((FrameworkElement)element, depth));
         }
 
         /// <summary>

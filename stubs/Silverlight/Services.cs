@@ -4,29 +4,16 @@ using System.Collections.Generic;
 
 namespace System.Windows.Input
 {
-    public class MouseEventArgs : EventArgs
+    public class MouseEventArgs(Point position) : EventArgs
     {
-        private readonly Point _position;
-
-        internal MouseEventArgs(Point position)
-        {
-            _position = position;
-        }
-
         /// <summary>
         /// The point in root coordinates; the panel and the adorner sit at the origin.
         /// </summary>
-        public Point GetPosition(UIElement relativeTo)
-        {
-            return _position;
-        }
+        public Point GetPosition(UIElement relativeTo) => position;
     }
 
-    public class MouseButtonEventArgs : MouseEventArgs
+    public class MouseButtonEventArgs(Point position) : MouseEventArgs(position)
     {
-        internal MouseButtonEventArgs(Point position) : base(position)
-        {
-        }
     }
 }
 
@@ -39,10 +26,7 @@ namespace System.Windows.Threading
     {
         internal readonly Queue<Action> _queue = new Queue<Action>();
 
-        public void BeginInvoke(Action a)
-        {
-            _queue.Enqueue(a);
-        }
+        public void BeginInvoke(Action a) => _queue.Enqueue(a);
     }
 }
 

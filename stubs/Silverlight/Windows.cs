@@ -2,7 +2,7 @@
 // dependency properties, no drawing and no hit testing.
 using System;
 using System.Collections.Generic;
-using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
@@ -14,70 +14,37 @@ namespace System.Windows
 
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
 
-    public struct Point
+    public struct Point(double x, double y)
     {
-        public Point(double x, double y)
-        {
-            X = x;
-            Y = y;
-        }
-
-        public double X { get; set; }
-        public double Y { get; set; }
+        public double X { get; set; } = x;
+        public double Y { get; set; } = y;
     }
 
-    public struct Size
+    public struct Size(double width, double height)
     {
-        public Size(double width, double height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public double Width { get; set; }
-        public double Height { get; set; }
+        public double Width { get; set; } = width;
+        public double Height { get; set; } = height;
     }
 
-    public struct Rect
+    public struct Rect(double x, double y, double width, double height)
     {
-        public Rect(double x, double y, double width, double height)
-        {
-            X = x;
-            Y = y;
-            Width = width;
-            Height = height;
-        }
-
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
+        public double X { get; set; } = x;
+        public double Y { get; set; } = y;
+        public double Width { get; set; } = width;
+        public double Height { get; set; } = height;
     }
 
-    public struct Thickness
+    public struct Thickness(double left, double top, double right, double bottom)
     {
-        public Thickness(double left, double top, double right, double bottom)
-        {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
-        }
-
-        public double Left { get; set; }
-        public double Top { get; set; }
-        public double Right { get; set; }
-        public double Bottom { get; set; }
+        public double Left { get; set; } = left;
+        public double Top { get; set; } = top;
+        public double Right { get; set; } = right;
+        public double Bottom { get; set; } = bottom;
     }
 
-    public class SizeChangedEventArgs : EventArgs
+    public class SizeChangedEventArgs(Size newSize) : EventArgs
     {
-        internal SizeChangedEventArgs(Size newSize)
-        {
-            NewSize = newSize;
-        }
-
-        public Size NewSize { get; private set; }
+        public Size NewSize { get; } = newSize;
     }
 
     public class UIElement
@@ -92,42 +59,23 @@ namespace System.Windows
         public double Opacity { get; set; } = 1;
         public bool IsHitTestVisible { get; set; } = true;
 
-        public event EventHandler<Input.MouseButtonEventArgs> MouseLeftButtonDown;
-        public event EventHandler<Input.MouseButtonEventArgs> MouseLeftButtonUp;
-        public event EventHandler<Input.MouseEventArgs> MouseMove;
-        public event EventHandler<Input.MouseEventArgs> MouseEnter;
-        public event EventHandler<Input.MouseEventArgs> MouseLeave;
+        public event EventHandler<MouseButtonEventArgs> MouseLeftButtonDown, MouseLeftButtonUp;
+        public event EventHandler<MouseEventArgs> MouseMove, MouseEnter, MouseLeave;
+
+        // The content or children, in order.
+        internal virtual IEnumerable<UIElement> Parts => new UIElement[0];
 
         // Host side: raises the pointer event that a host command names.
         internal virtual void Raise(string command, Point point)
         {
-            Input.MouseButtonEventArgs e = new Input.MouseButtonEventArgs(point);
+            MouseButtonEventArgs e = new MouseButtonEventArgs(point);
             switch (command)
             {
-                case "press":
-                    MouseLeftButtonDown?.Invoke(this, e);
-                    break;
-                case "release":
-                    MouseLeftButtonUp?.Invoke(this, e);
-                    break;
-                case "move":
-                    MouseMove?.Invoke(this, e);
-                    break;
-                case "enter":
-                    MouseEnter?.Invoke(this, e);
-                    break;
-                case "leave":
-                    MouseLeave?.Invoke(this, e);
-                    break;
-            }
-        }
-
-        // The content or children, in order.
-        internal virtual IEnumerable<UIElement> Parts
-        {
-            get
-            {
-                return new UIElement[0];
+                case "press": MouseLeftButtonDown?.Invoke(this, e); break;
+                case "release": MouseLeftButtonUp?.Invoke(this, e); break;
+                case "move": MouseMove?.Invoke(this, e); break;
+                case "enter": MouseEnter?.Invoke(this, e); break;
+                case "leave": MouseLeave?.Invoke(this, e); break;
             }
         }
     }
@@ -148,60 +96,36 @@ namespace System.Windows
 
         public double Width
         {
-            get
-            {
-                return _width;
-            }
-
-            set
-            {
-                _width = value;
-                Arrange(_actual);
-            }
+            get { return _width; }
+            set { _width = value; Arrange(_actual); }
         }
 
         public double Height
         {
-            get
-            {
-                return _height;
-            }
-
-            set
-            {
-                _height = value;
-                Arrange(_actual);
-            }
+            get { return _height; }
+            set { _height = value; Arrange(_actual); }
         }
 
         public object FindName(string name)
         {
-            object found;
-            return _names.TryGetValue(name, out found) ? found : null;
+            return _names.GetValueOrDefault(name);
         }
 
         // The whole layout: the actual size is the own Width/Height where set, else the parent's
-        // (the last one that flowed down here); a change raises SizeChanged and flows on down.
+        // (the last that flowed down here, NaN as 0); a change raises SizeChanged and flows down.
         private void Arrange(Size parent)
         {
-            Size actual = new Size(Zero(double.IsNaN(_width) ? parent.Width : _width),
-                                   Zero(double.IsNaN(_height) ? parent.Height : _height));
-            if (actual.Width == _actual.Width && actual.Height == _actual.Height)
+            Size actual = new Size(double.IsNaN(_width) ? parent.Width : _width, double.IsNaN(_height) ? parent.Height : _height);
+            actual = new Size(double.IsNaN(actual.Width) ? 0 : actual.Width, double.IsNaN(actual.Height) ? 0 : actual.Height);
+            if (!actual.Equals(_actual))
             {
-                return;
+                _actual = actual;
+                SizeChanged?.Invoke(this, new SizeChangedEventArgs(actual));
+                foreach (FrameworkElement part in Parts)
+                {
+                    part.Arrange(actual);
+                }
             }
-
-            _actual = actual;
-            SizeChanged?.Invoke(this, new SizeChangedEventArgs(actual));
-            foreach (UIElement part in Parts)
-            {
-                ((FrameworkElement)part).Arrange(actual);
-            }
-        }
-
-        private static double Zero(double value)
-        {
-            return double.IsNaN(value) ? 0 : value;
         }
     }
 
@@ -209,14 +133,9 @@ namespace System.Windows
     {
     }
 
-    public class ApplicationUnhandledExceptionEventArgs : EventArgs
+    public class ApplicationUnhandledExceptionEventArgs(Exception exception) : EventArgs
     {
-        internal ApplicationUnhandledExceptionEventArgs(Exception exception)
-        {
-            ExceptionObject = exception;
-        }
-
-        public Exception ExceptionObject { get; private set; }
+        public Exception ExceptionObject { get; } = exception;
         public bool Handled { get; set; }
     }
 
@@ -228,7 +147,6 @@ namespace System.Windows
         }
 
         public static Application Current { get; private set; }
-
         public UIElement RootVisual { get; set; }
 
         public event EventHandler<StartupEventArgs> Startup;
@@ -240,15 +158,10 @@ namespace System.Windows
             XamlLoader.Load(component, resourceLocator);
         }
 
-        internal void RaiseStartup()
-        {
-            Startup?.Invoke(this, new StartupEventArgs());
-        }
+        // Host side, for PluginHost.
+        internal void RaiseStartup() => Startup?.Invoke(this, new StartupEventArgs());
 
-        internal void RaiseExit()
-        {
-            Exit?.Invoke(this, EventArgs.Empty);
-        }
+        internal void RaiseExit() => Exit?.Invoke(this, EventArgs.Empty);
 
         internal bool RaiseUnhandledException(Exception exception)
         {
@@ -261,7 +174,6 @@ namespace System.Windows
     public class Deployment
     {
         public static Deployment Current { get; } = new Deployment();
-
         public Dispatcher Dispatcher { get; } = new Dispatcher();
     }
 }

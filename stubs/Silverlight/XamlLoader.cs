@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
@@ -21,14 +20,8 @@ namespace System.Windows
         public static void Load(object component, Uri resourceLocator)
         {
             string[] parts = resourceLocator.OriginalString.TrimStart('/').Split(";component/");
-            XElement root;
-            using (Stream stream = Assembly.Load(parts[0]).GetManifestResourceStream(parts[1]))
-            {
-                root = XElement.Load(stream);
-            }
-
             Dictionary<string, object> names = new Dictionary<string, object>();
-            Fill(component, root, component, names);
+            Fill(component, XElement.Load(Assembly.Load(parts[0]).GetManifestResourceStream(parts[1])), component, names);
             if (component is FrameworkElement element)
             {
                 element._names = names;
@@ -56,9 +49,8 @@ namespace System.Windows
                     MethodInfo setter = TypeOf(name.Substring(0, dot)).GetMethod("Set" + name.Substring(dot + 1));
                     setter.Invoke(null, new[] { target, Convert(attribute.Value, setter.GetParameters()[1].ParameterType) });
                 }
-                else if (type.GetEvent(name) != null)
+                else if (type.GetEvent(name) is EventInfo handled)
                 {
-                    EventInfo handled = type.GetEvent(name);
                     MethodInfo handler = component.GetType().GetMethod(attribute.Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     handled.AddEventHandler(target, Delegate.CreateDelegate(handled.EventHandlerType, component, handler));
                 }
@@ -71,16 +63,15 @@ namespace System.Windows
 
             foreach (XElement child in xml.Elements())
             {
-                string name = child.Name.LocalName;
-                int dot = name.IndexOf('.');
-                if (dot > 0)
+                // A property element such as <Grid.RenderTransform>, else content: Children or Content.
+                string[] name = child.Name.LocalName.Split('.');
+                if (name.Length == 2)
                 {
-                    // A property element such as <Grid.RenderTransform>.
-                    type.GetProperty(name.Substring(dot + 1)).SetValue(target, Create(child.Elements().First(), component, names));
+                    type.GetProperty(name[1]).SetValue(target, Create(child.Elements().First(), component, names));
                 }
-                else if (type.GetProperty("Children") != null)
+                else if (type.GetProperty("Children") is PropertyInfo children)
                 {
-                    ((IList)type.GetProperty("Children").GetValue(target)).Add(Create(child, component, names));
+                    ((IList)children.GetValue(target)).Add(Create(child, component, names));
                 }
                 else
                 {
