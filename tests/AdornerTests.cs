@@ -54,11 +54,13 @@ namespace Tests
             Send("release", handle, toX, toY);
         }
 
+        // Silverlight turns clockwise on screen, y down, about the picture's centre.
         private static Point ScreenCorner(string picture, double right, double bottom)
         {
             FrameworkElement e = Find(picture);
-            Point corner = new RotateTransform { Angle = Angle(picture) }.Transform(new Point((right - 0.5) * e.Width, (bottom - 0.5) * e.Height));
-            return new Point(Math.Round(Canvas.GetLeft(e) + e.Width / 2 + corner.X, 6), Math.Round(Canvas.GetTop(e) + e.Height / 2 + corner.Y, 6));
+            double x = (right - 0.5) * e.Width, y = (bottom - 0.5) * e.Height, radians = Angle(picture) * Math.PI / 180;
+            return new Point(Math.Round(Canvas.GetLeft(e) + e.Width / 2 + x * Math.Cos(radians) - y * Math.Sin(radians), 6),
+                             Math.Round(Canvas.GetTop(e) + e.Height / 2 + x * Math.Sin(radians) + y * Math.Cos(radians), 6));
         }
 
         [Fact]
