@@ -2,13 +2,13 @@
 // degrees, clockwise, with y pointing down. ToString gives the text that the host's show prints.
 using System;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace System.Windows.Media
 {
     public abstract class GeneralTransform
     {
-        public abstract Point Transform(Point point);
+        // Only a rotation, the one transform that the program turns points with, computes it.
+        public virtual Point Transform(Point point) => throw new NotSupportedException();
     }
 
     public abstract class Transform : GeneralTransform
@@ -39,16 +39,12 @@ namespace System.Windows.Media
         public double X { get; set; }
         public double Y { get; set; }
 
-        public override Point Transform(Point point) => new Point(point.X + X, point.Y + Y);
-
         public override string ToString() => "Translate(" + PluginHost.Numbers(X, Y) + ")";
     }
 
     public class TransformGroup : Transform
     {
         public TransformCollection Children { get; } = new TransformCollection();
-
-        public override Point Transform(Point point) => Children.Aggregate(point, (result, child) => child.Transform(result));
 
         public override string ToString() => "Group(" + string.Join(",", Children) + ")";
     }

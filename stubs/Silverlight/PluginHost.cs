@@ -88,7 +88,7 @@ namespace System.Windows
             }
             catch (Exception exception)
             {
-                if (Application.Current == null || !Application.Current.RaiseUnhandledException(exception))
+                if (!Application.Current.RaiseUnhandledException(exception))
                 {
                     throw;
                 }

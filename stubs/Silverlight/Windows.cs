@@ -112,11 +112,10 @@ namespace System.Windows
         }
 
         // The whole layout: the actual size is the own Width/Height where set, else the parent's
-        // (the last that flowed down here, NaN as 0); a change raises SizeChanged and flows down.
+        // (the last that flowed down here, 0 at first); a change raises SizeChanged and flows down.
         private void Arrange(Size parent)
         {
             Size actual = new Size(double.IsNaN(_width) ? parent.Width : _width, double.IsNaN(_height) ? parent.Height : _height);
-            actual = new Size(double.IsNaN(actual.Width) ? 0 : actual.Width, double.IsNaN(actual.Height) ? 0 : actual.Height);
             if (!actual.Equals(_actual))
             {
                 _actual = actual;

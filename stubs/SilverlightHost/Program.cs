@@ -29,13 +29,13 @@ namespace SilverlightHost
                 {
                     Console.Error.WriteLine("unknown command: " + line);
                 }
-                else if (PluginHost.Find(words[1]) == null)
+                else if (!(PluginHost.Find(words[1]) is FrameworkElement target))
                 {
                     Console.Error.WriteLine("unknown name: " + words[1]);
                 }
                 else
                 {
-                    PluginHost.Deliver(words[0], PluginHost.Find(words[1]), new Point(x, y));
+                    PluginHost.Deliver(words[0], target, new Point(x, y));
                 }
             }
 
