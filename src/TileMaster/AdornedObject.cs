@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace TileMaster
@@ -8,7 +10,7 @@ namespace TileMaster
     /// </summary>
     public class AdornedObject : IAdornedObject
     {
-        public AdornedObject(System.Windows.FrameworkElement element, double angle) : this(element)
+        public AdornedObject(FrameworkElement element, double angle) : this(element)
         {
             Angle = angle;
         }
@@ -17,21 +19,21 @@ namespace TileMaster
         /// Sets position as well as tilt, so the element must sit directly in a Canvas for X and Y
         /// to have any effect.
         /// </summary>
-        public AdornedObject(System.Windows.FrameworkElement element, double x, double y, double angle) : this(element)
+        public AdornedObject(FrameworkElement element, double x, double y, double angle) : this(element)
         {
             X = x;
             Y = y;
             Angle = angle;
         }
 
-        public AdornedObject(System.Windows.FrameworkElement element)
+        public AdornedObject(FrameworkElement element)
         {
             _adornedElement = element;
 
             // Rotation pivots on the element centre, matching the adorner, which also rotates
             // about its centre; with another origin the frame and picture would drift apart when
             // tilted.
-            _adornedElement.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
+            _adornedElement.RenderTransformOrigin = new Point(0.5, 0.5);
 
             // The element's RenderTransform is replaced outright, so any transform set on it in
             // markup is lost.
@@ -59,12 +61,12 @@ namespace TileMaster
         {
             get
             {
-                return System.Windows.Controls.Canvas.GetLeft(_adornedElement);
+                return Canvas.GetLeft(_adornedElement);
             }
 
             set
             {
-                System.Windows.Controls.Canvas.SetLeft(_adornedElement, value);
+                Canvas.SetLeft(_adornedElement, value);
             }
         }
 
@@ -72,12 +74,12 @@ namespace TileMaster
         {
             get
             {
-                return System.Windows.Controls.Canvas.GetTop(_adornedElement);
+                return Canvas.GetTop(_adornedElement);
             }
 
             set
             {
-                System.Windows.Controls.Canvas.SetTop(_adornedElement, value);
+                Canvas.SetTop(_adornedElement, value);
             }
         }
 
@@ -108,6 +110,6 @@ namespace TileMaster
         }
 
         private RotateTransform _rotate;
-        private System.Windows.FrameworkElement _adornedElement;
+        private FrameworkElement _adornedElement;
     }
 }
