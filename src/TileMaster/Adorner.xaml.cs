@@ -51,9 +51,9 @@ namespace TileMaster
         /// Copies the target's geometry into the frame. The target must be non-null, because its
         /// members are read at once.
         /// </summary>
-        public void SetAdornedObject(IAdornedObject notify)
+        public void SetAdornedObject(IAdornedObject adornedObject)
         {
-            _adornedObject = notify;
+            _adornedObject = adornedObject;
             _x = _adornedObject.X;
             _y = _adornedObject.Y;
             _angle = _adornedObject.Angle;
