@@ -121,14 +121,12 @@ namespace TileMaster
 
             // The offset is taken relative to the frame corner and then un-rotated into the
             // frame's own axes.
-            Point tmp = trRotate.Inverse.Transform(new Point(e.HorizontalOffset - _x, e.VerticalOffset - _y));
-            _mousePosRelativeToThis.X = tmp.X;
-            _mousePosRelativeToThis.Y = tmp.Y;
+            _mousePosRelativeToThis = trRotate.Inverse.Transform(new Point(e.HorizontalOffset - _x, e.VerticalOffset - _y));
 
             DragData data = _dragData[_draggedThumb];
 
             // get the start angle for the adorner in radians
-            data.RotateAdornerAngleRad = GetRotateAdornerAngle(data, (Width / 2), (Height / 2));
+            data.RotateAdornerAngleRad = GetRotateAdornerAngle(data, Width / 2, Height / 2);
         }
 
         private void thumb_MouseEnter(object sender, MouseEventArgs e)
